@@ -1,0 +1,71 @@
+using DataAccessLayer;
+using System.Data;
+using BusinessEntity;
+namespace BussnessObject
+{
+    public class admin_oprate
+    {
+        public daAdmin da = new daAdmin();
+        string res = "";
+        public admin_oprate()
+        {
+            
+        }
+        public string delete_user(string str)
+        {
+            if (md5.CheckParams(str))
+            {
+                res = "传入危险参数！";
+            }
+            if (res == "")
+            {
+                res = da.delete_user(str);
+            }
+            return res;
+        }
+
+        public string delete_shop(string str)
+        {
+            if (md5.CheckParams(str))
+            {
+                res = "传入危险参数！";
+            }
+            if (res == "")
+            {
+                res = da.delete_shop(str);
+            
+            }
+            return res;
+        }
+        public string GetShopInfo(ref DataSet ds)
+        {
+            if (res == "")
+            {
+                res = da.GetShopInfo(ref ds);
+            }
+            return res;
+        }
+        public string GetUserInfo(ref DataSet ds)
+        {
+            if (res == "")
+            {
+                res = da.GetUserInfo(ref ds);
+           
+            }
+            return res;
+        }
+
+        public string bo_insert_tongzhi(ref Notice_info no)
+        {
+            if (md5.CheckParams(no.user_id) && md5.CheckParams(no.content))
+            {
+                res = "传入危险参数！";
+            }
+            if (res == "")
+            {
+                res = da.insert_tongzhi(ref no);
+            }
+            return res;
+        }
+    }
+}

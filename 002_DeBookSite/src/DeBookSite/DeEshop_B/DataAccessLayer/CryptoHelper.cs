@@ -1,0 +1,63 @@
+using System;
+using System.Security.Cryptography;
+using System.IO;
+using System.Text;
+using System.Web.Security;
+
+namespace DataAccessLayer
+{
+    public class CryptoHelper
+    {
+        /// <summary>
+        /// 产生md5加密的方法。利用.net里的FormsAuthentication里的HashPasswordForStoringInConfigFile方法
+        /// </summary>
+        /// <param name="Sourcein">需要加密的字符串</param>
+        /// <returns>返回经过md5加密的字符串</returns>
+        public static string MakeMD5(string Sourcein)
+        {
+            string strMD5Pwd;
+            strMD5Pwd = FormsAuthentication.HashPasswordForStoringInConfigFile(Sourcein, "MD5");
+            return strMD5Pwd;
+        }
+        public static string EncryptString(string InputText)
+        {
+            RijndaelManaged rijn = new RijndaelManaged();
+            byte[] plainText = System.Text.Encoding.Unicode.GetBytes(InputText);
+            string sKey = "CHANGE_ME_ENCRYPTION_KEY";
+            byte[] bSalt = System.Text.Encoding.ASCII.GetBytes(sKey.Length.ToString());
+            PasswordDeriveBytes secretKey = new PasswordDeriveBytes(sKey, bSalt);
+            ICryptoTransform encryptor = rijn.CreateEncryptor(secretKey.GetBytes(32), secretKey.GetBytes(16));
+            MemoryStream memoryStream = new MemoryStream();
+            CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write);
+            cryptoStream.Write(plainText, 0, plainText.Length);
+            cryptoStream.FlushFinalBlock();
+            byte[] cipherBytes = memoryStream.ToArray();
+            memoryStream.Close();
+            cryptoStream.Close();
+            string cipherText = Convert.ToBase64String(cipherBytes);
+            return cipherText;
+        }
+
+        public static bool CheckParams(string res)
+        {
+            string[] matchstr = {"net user","xp_cmdshell","/add","exec%20master.dbo.xp_cmdshell","net localgroup administrators", 
+            " select "," count ", " asc "," char "," mid ","''"
+            ,":", "'", "insert ", "delete ", "drop ", "truncate","from ", "%", "<", ">"};
+            int flag = 0;
+            //通过for循环对其进行匹配
+            for (int i = 0; i < matchstr.Length; i++)
+            {
+                if (res.IndexOf(matchstr[i].ToString()) != -1)
+                {
+                    flag = 1;
+                    break;
+                }
+            }
+            if (flag == 1)
+                return true;
+            else
+                return false;
+        }
+
+    }
+}

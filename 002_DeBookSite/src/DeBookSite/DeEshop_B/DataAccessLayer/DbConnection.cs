@@ -1,0 +1,239 @@
+using System;
+using System.Data.SqlClient;
+using System.Data;
+using System.Configuration;
+using System.Web;
+namespace DataAccessLayer
+{
+    public class DbConnection
+    {
+        private string connectionString = "";
+
+        public DbConnection()
+        {
+            connectionString = ConfigurationManager.ConnectionStrings["eshopConnectionString"].ToString();
+        }
+        public string conStr
+        {
+            get
+            {
+                return connectionString;
+            }
+        }
+        public string testCon()
+        {
+            string str = conStr;
+            string ss = "";
+            SqlConnection cn = new SqlConnection(str);
+            try
+            {
+                cn.Open();
+                cn.Close();
+            }
+            catch (Exception ex)
+            {
+                ss = ex.Message;
+            }
+            finally
+            {
+            }
+
+            return ss;
+        }
+
+        public static SqlParameter CreateParameter(string name, object value)
+        {
+            return new SqlParameter(name, value ?? string.Empty);
+        }
+
+        public string GetDataSet(string sSQL, ref DataSet ds, string sName)
+        {
+            return GetDataSet(sSQL, ref ds, sName, new SqlParameter[0]);
+        }
+
+        public string GetDataSet(string sSQL, ref DataSet ds, string sName, params SqlParameter[] parameters)
+        {
+            string ret = testCon();
+            if (ret != "")
+                return ret;
+
+            string str = conStr;
+            SqlConnection cn = new SqlConnection(str);
+
+            string ss = "";
+            if (sSQL.Equals(""))
+            {
+                return "";
+            }
+            cn.Open();
+            try
+            {
+                SqlDataAdapter dapter = new SqlDataAdapter();
+                dapter.SelectCommand = new SqlCommand(sSQL, cn);
+                if (parameters != null)
+                    dapter.SelectCommand.Parameters.AddRange(parameters);
+                dapter.Fill(ds, sName);
+            }
+            catch (Exception ex)
+            {
+                ss = ex.Message;
+            }
+            finally
+            {
+                string tempstring = "";
+                try
+                {
+                    if (ds.Tables[sName].Rows.Count > 0)
+                    {
+                        for (int i = 0; i < Convert.ToInt32(ds.Tables[sName].Rows.Count); i++)
+                        {
+                            for (int j = 0; j < Convert.ToInt32(ds.Tables[sName].Columns.Count); j++)
+                            {
+                                if (ds.Tables[sName].Columns[j].DataType.Name.ToString() == "String")
+                                {
+                                    tempstring = ds.Tables[sName].Rows[i][j].ToString();
+                                    HttpContext.Current.Server.HtmlDecode(tempstring);
+                                    DeSql.deleachSql(ref tempstring);
+                                    ds.Tables[sName].Rows[i][j] = tempstring;
+                                }
+                            }
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    ss = ex.Message;
+                }
+                finally
+                {
+                    cn.Close();
+                }
+            }
+            return ss;
+        }
+
+        public string ExecuteScalar(string sSQL, ref int iRet)
+        {
+            string ret = testCon();
+            if (ret != "")
+                return ret;
+
+            string str = conStr;
+            SqlConnection cn = new SqlConnection(str);
+            SqlCommand cmd = new SqlCommand(sSQL, cn);
+            string ss = "";
+            if (sSQL.Equals(""))
+            {
+                return "";
+            }
+            cn.Open();
+            try
+            {
+                iRet = (int)cmd.ExecuteScalar();
+            }
+            catch (Exception ex)
+            {
+                ss = ex.Message;
+            }
+            finally
+            {
+                cn.Close();
+            }
+            return ss;
+        }
+        
+        public string ExecuteNonQuery(string sSQL, ref int iRet)
+        {
+            return ExecuteNonQuery(sSQL, ref iRet, new SqlParameter[0]);
+        }
+
+        public string ExecuteNonQuery(string sSQL, ref int iRet, params SqlParameter[] parameters)
+        {
+            string ret = testCon();
+            if (ret != "")
+                return ret;
+
+            string str = conStr;
+            SqlConnection cn = new SqlConnection(str);
+            SqlCommand cmd = new SqlCommand(sSQL, cn);
+            if (parameters != null)
+                cmd.Parameters.AddRange(parameters);
+            string ss = "";
+            if (sSQL.Equals(""))
+            {
+                return "";
+            }
+            cn.Open();
+            try
+            {
+                iRet = cmd.ExecuteNonQuery();
+            }
+            catch (Exception ex)
+            {
+                ss = ex.Message;
+            }
+            finally
+            {
+                cn.Close();
+            }
+            return ss;
+        }
+
+        public string ExecuteNonQuery(string sSQL, ref int iRet, Byte[] photo)///执行带图片的sql语句
+        {
+            string ret = testCon();
+            if (ret != "")
+                return ret;
+            string str = conStr;
+            SqlConnection cn = new SqlConnection(str);
+            SqlCommand cmd = new SqlCommand(sSQL, cn);
+            cmd.Parameters.Add("@photo", SqlDbType.Image).Value = photo;
+            string ss = "";
+            if (sSQL.Equals(""))
+            {
+                return "";
+            }
+            cn.Open();
+            try
+            {
+                iRet = cmd.ExecuteNonQuery();
+            }
+            catch (Exception ex)
+            {
+                ss = ex.Message;
+            }
+            finally
+            {
+                cn.Close();
+            }
+            return ss;
+        }
+
+        public string ExecuteReader(string sSQL, ref SqlDataReader sdr, ref SqlConnection cn)
+        {
+            string ret = testCon();
+            if (ret != "")
+                return ret;
+
+            string str = conStr;
+            cn = new SqlConnection(str);
+
+            SqlCommand cmd = new SqlCommand(sSQL, cn);
+            string ss = "";
+            if (sSQL.Equals(""))
+            {
+                return "";
+            }
+            try
+            {
+                cn.Open();
+                sdr = cmd.ExecuteReader();
+            }
+            catch (Exception ex)
+            {
+                ss = ex.Message;
+            }
+            return ss;
+        }
+    }
+}
