@@ -14,7 +14,7 @@ namespace BussnessObject
         /// </summary>
         public string GetFavInfo(string UserID, ref DataSet sdr, string name)
         {
-            dbCon sqldb = new dbCon();
+            DbConnection sqldb = new DbConnection();
             string sql = "select f.FavID as FavID,b.Title as title,b.Author as author,b.BookID as bookid,b.Price as price,s.Name as shopname from Userfav as f,Bookinfo as b,Shopinfo as s where b.ShopID=s.ShopID and b.BookID=f.BookID and f.UserID='" + (UserID ?? "").Replace("'", "''") + "'";
             string res = sqldb.GetDataSet(sql, ref sdr, name);
             return res;
@@ -24,7 +24,7 @@ namespace BussnessObject
         /// </summary>
         public string DeleteFav(string FavID)
         {
-            dbCon sqldb = new dbCon();
+            DbConnection sqldb = new DbConnection();
             int r = 0;
             string sql = "delete from userfav where FavID='" + (FavID ?? "").Replace("'", "''") + "'";
             string res = sqldb.ExecuteNonQuery(sql, ref r);

@@ -6,7 +6,7 @@ using System.Web.Security;
 
 namespace DataAccessLayer
 {
-    public class CryptoHelper
+    public class md5
     {
         /// <summary>
         /// 产生md5加密的方法。利用.net里的FormsAuthentication里的HashPasswordForStoringInConfigFile方法

@@ -65,14 +65,14 @@ namespace DataAccessLayer
         }
 
 
-        public string GetNewBooksByType(ref DataSet reDs, string tid)
+        public string getnewbookbytype(ref DataSet reDs, string tid)
         {
             sql = "select * from Bookinfo where TypeID=@tid order by Addtime desc";
             res = con.GetDataSet(sql, ref reDs, "type", DbConnection.CreateParameter("@tid", tid));
             return res;
         }
 
-        public string GetNewBooksByType(ref DataSet reDs, string tid , int n)
+        public string getnewbookbytype(ref DataSet reDs, string tid , int n)
         {
             sql = "select  top " + n  + " * from Bookinfo where TypeID=@tid order by Addtime desc";
             res = con.GetDataSet(sql, ref reDs, "type", DbConnection.CreateParameter("@tid", tid));
