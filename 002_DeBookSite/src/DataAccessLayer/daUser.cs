@@ -27,6 +27,7 @@ namespace DataAccessLayer
         public string getuserinfo(Userinfo myuser)
         {
             sql = "select * from userinfos where UserID='" + Esc(myuser.UserID) + "'";
+            ds = new DataSet();
             res=con.GetDataSet(sql, ref ds, "user");
             if (res == "")
             {

@@ -83,7 +83,7 @@ namespace DataAccessLayer
                 string tempstring = "";
                 try
                 {
-                    if (ds.Tables[sName].Rows.Count > 0)
+                    if (ss == "" && ds.Tables[sName].Rows.Count > 0)
                     {
                         for (int i = 0; i < Convert.ToInt32(ds.Tables[sName].Rows.Count); i++)
                         {
