@@ -55,11 +55,6 @@ namespace SqlServer
             }) { IsBackground = true }.Start();
         }
 
-        public void Stop()
-        {
-            listener.Stop();
-        }
-
         void Serve(TcpClient client)
         {
             using (client)
