@@ -319,8 +319,8 @@ namespace SqlServer
             if (t == null || t == typeof(DBNull)) return 'i';
             if (t == typeof(byte[])) return 'b';
             if (t == typeof(DateTime)) return 'd';
-            if (t == typeof(double) || t == typeof(decimal) || t == typeof(float)) return 'f';
-            if (t == typeof(long) || t == typeof(int) || t == typeof(short) || t == typeof(byte) || t == typeof(bool)) return 'i';
+            if (t == typeof(double) || t == typeof(decimal)) return 'f';
+            if (t == typeof(long) || t == typeof(int)) return 'i';
             return 's';
         }
 
