@@ -1,5 +1,7 @@
 // The rules and error paths that the jobs rest on, one case per path.
+using System;
 using System.Data;
+using BusinessEntity;
 using BussnessObject;
 using DataAccessLayer;
 using Xunit;
@@ -11,17 +13,26 @@ public class RuleTests
     {
         string[] r = Site.Run(() =>
         {
+            var show = new boShow();
             var searched = new DataSet();
-            string search = new boShow().getsearchbook(ref searched, "%' or 1=1", "0");
+            string search = show.getsearchbook(ref searched, "%' or 1=1", "0");
             string shop = Site.OpenShop("u-danger", "危险书店");
             string book = Site.AddBook(shop, "1", "安全书", "寅", "高教社");
             var cart = new bo_cart();
             string insert = cart.bo_InsertCartInfo("u-danger", book, shop, "40", "30", "<script>");
-            var rows = new DataSet();
-            new bo_cart().GetCartInfo(ref rows, "u-danger");
-            return new[] { search, searched.Tables.Count.ToString(), insert, rows.Tables[0].Rows.Count.ToString() };
+            var owner = new boShopOwner();
+            var shopRow = new DataSet();
+            string shopinfo = owner.getShopinfoByShopID(ref shopRow, "1'");
+            var admin = new admin_oprate();
+            var notice = new Notice_info { user_id = "admin", content = "<b>通知</b>", dt = new DateTime(2026, 3, 1) };
+            string tongzhi = admin.bo_insert_tongzhi(ref notice);
+            // a refused call leaves the same object serving the next, clean calls
+            DataSet rows = new DataSet(), bookRow = new DataSet(), users = new DataSet();
+            string after = cart.GetCartInfo(ref rows, "u-danger") + show.getbookbyid(ref bookRow, book)
+                + owner.getShopinfoByShopID(ref shopRow, shop) + admin.GetUserInfo(ref users);
+            return new[] { search, searched.Tables.Count.ToString(), insert, rows.Tables[0].Rows.Count.ToString(), shopinfo, tongzhi, after, Site.Col(bookRow, "Title") };
         });
-        Assert.Equal(new[] { "传入危险参数！", "0", "传入危险参数！", "0" }, r);
+        Assert.Equal(new[] { "传入危险参数！", "0", "传入危险参数！", "0", "传入危险参数！", "传入危险参数！", "", "安全书" }, r);
     }
 
     [Fact]

@@ -13,6 +13,7 @@ namespace BussnessObject
         }
         public string delete_user(string str)
         {
+            res = "";
             if (md5.CheckParams(str))
             {
                 res = "传入危险参数！";
@@ -26,6 +27,7 @@ namespace BussnessObject
 
         public string delete_shop(string str)
         {
+            res = "";
             if (md5.CheckParams(str))
             {
                 res = "传入危险参数！";
@@ -39,6 +41,7 @@ namespace BussnessObject
         }
         public string GetShopInfo(ref DataSet ds)
         {
+            res = "";
             if (res == "")
             {
                 res = da.GetShopInfo(ref ds);
@@ -47,6 +50,7 @@ namespace BussnessObject
         }
         public string GetUserInfo(ref DataSet ds)
         {
+            res = "";
             if (res == "")
             {
                 res = da.GetUserInfo(ref ds);
@@ -57,7 +61,8 @@ namespace BussnessObject
 
         public string bo_insert_tongzhi(ref Notice_info no)
         {
-            if (md5.CheckParams(no.user_id) && md5.CheckParams(no.content))
+            res = "";
+            if (md5.CheckParams(no.user_id) || md5.CheckParams(no.content))
             {
                 res = "传入危险参数！";
             }

@@ -18,6 +18,7 @@ namespace BussnessObject
         }
         public string getShopinfoByShopID(ref DataSet reDs, string ShopID)
         {
+            res = "";
             if (md5.CheckParams(ShopID))
             {
                 res = "传入危险参数！";
@@ -30,6 +31,7 @@ namespace BussnessObject
         }
         public string updateShopinfoByShopID(string ShopID, string Name, byte[] logosrc, string key, string Des)
         {
+            res = "";
             if (md5.CheckParams(ShopID))
             {
                 res = "传入危险参数！";
@@ -42,6 +44,7 @@ namespace BussnessObject
         }
         public string getOrderBookByOrderID(ref DataSet reDs, string OrderID)
         {
+            res = "";
             if (md5.CheckParams(OrderID))
             {
                 res = "传入危险参数！";
@@ -54,6 +57,7 @@ namespace BussnessObject
         }
         public string getOrderPeopleByOrderID(ref DataSet reDs, string OrderID)
         {
+            res = "";
             if (md5.CheckParams(OrderID))
             {
                 res = "传入危险参数！";
@@ -66,6 +70,7 @@ namespace BussnessObject
         }
         public string getOrderlistByShopID(ref DataSet reDs, string ShopID)
         {
+            res = "";
             if (md5.CheckParams(ShopID))
             {
                 res = "传入危险参数！";
@@ -78,6 +83,7 @@ namespace BussnessObject
         }
         public string deleteOrderinfoByOrderID(string OrderID)
         {
+            res = "";
             if (md5.CheckParams(OrderID))
             {
                 res = "传入危险参数！";
@@ -90,6 +96,7 @@ namespace BussnessObject
         }
         public string deleteOrderrelateByOrderID(string OrderID)
         {
+            res = "";
             if (md5.CheckParams(OrderID))
             {
                 res = "传入危险参数！";

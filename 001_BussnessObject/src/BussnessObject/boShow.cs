@@ -14,6 +14,7 @@ namespace BussnessObject
 
         public string getbooktype(ref DataSet reDs)
         {
+            res = "";
             if (res == "")
             {
                 res = datashow.getbooktype(ref reDs);
@@ -22,6 +23,7 @@ namespace BussnessObject
         }
         public string getbooktype(ref DataSet reDs,string tid)
         {
+            res = "";
             if (md5.CheckParams(tid))
             {
                 res = "传入危险参数！";
@@ -54,6 +56,7 @@ namespace BussnessObject
         }
         public string getnewbookbytype(ref DataSet reDs, string tid)
         {
+            res = "";
             if (md5.CheckParams(tid))
             {
                 res = "传入危险参数！";
@@ -66,6 +69,7 @@ namespace BussnessObject
         }
         public string getnewbookbytype(ref DataSet reDs, string tid ,int n)
         {
+            res = "";
             if (md5.CheckParams(tid))
             {
                 res = "传入危险参数！";
@@ -108,6 +112,7 @@ namespace BussnessObject
         }
         public string getsearchbook(ref DataSet reDs, string key, string type)
         {
+            res = "";
             if (md5.CheckParams(key))
             {
                 res = "传入危险参数！";
@@ -124,6 +129,7 @@ namespace BussnessObject
         }
         public string getbookbyid(ref DataSet reDs, string id)
         {
+            res = "";
             if (md5.CheckParams(id))
             {
                 res = "传入危险参数！";
@@ -142,6 +148,7 @@ namespace BussnessObject
 
         public string addbookcomment(string uid, string bookid, int score, string cmt)
         {
+            res = "";
             if (md5.CheckParams(cmt))
             {
                 res = "传入危险参数！";
@@ -159,6 +166,7 @@ namespace BussnessObject
 
         public string getshopbyid(ref DataSet reDs, string id)
         {
+            res = "";
             if (md5.CheckParams(id))
             {
                 res = "传入危险参数！";
@@ -178,6 +186,7 @@ namespace BussnessObject
 
         public string addshopcomment(string uid, string shopid, int score, string cmt)
         {
+            res = "";
             if (md5.CheckParams(cmt))
             {
                 res = "传入危险参数！";

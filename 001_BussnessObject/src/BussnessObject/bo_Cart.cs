@@ -11,6 +11,7 @@ namespace BussnessObject
         }
         public string bo_get_all_discount(ref System.Data.DataSet ds,string userid)
         {
+            res = "";
             if (res == "")
             {
                 res = da.get_all_discount(ref ds,userid);
@@ -37,6 +38,7 @@ namespace BussnessObject
         }
         public string bo_insertOrderrelate(string orderid, string bookid, string price, string shopid, string book_num)
         {
+            res = "";
             if (res == "")
             {
                 res = da.insert_orderrelate(orderid, bookid, price, shopid, book_num);
@@ -46,6 +48,7 @@ namespace BussnessObject
         }
         public string bo_insertOrderinfo(string orderid,string userid)
         {
+            res = "";
             if (res == "")
             {
                 res = da.insert_orderinfo(orderid,userid);
@@ -63,6 +66,7 @@ namespace BussnessObject
         }
         public string bo_update_Num(string num, string id)
         {
+            res = "";
             if (res == "")
             {
                 res = da.updateNum(num, id);
@@ -71,6 +75,7 @@ namespace BussnessObject
         }
         public string GetCartInfo(ref System.Data.DataSet ds,string s)
         {
+            res = "";
             if (res == "")
             {
                 res = da.GetCartInfo(ref ds,s);
@@ -79,6 +84,7 @@ namespace BussnessObject
         }
         public string bo_InsertCartInfo(string userid,string bookid,string shopid,string price,string discount,string bookname)
         {
+            res = "";
             if (md5.CheckParams(userid))
             {
                 res = "传入危险参数！";
@@ -130,6 +136,7 @@ namespace BussnessObject
         }
         public string bo_update_userinfo(string name, string address, string phone, string id)
         {
+            res = "";
             if (res == "")
             {
                 res = da.update_userinfo(name, address, phone, id);
@@ -139,6 +146,7 @@ namespace BussnessObject
         //未登录cart
         public string bo_InsertCartInfo_guest(string userip, string bookid, string shopid, string price, string discount, string bookname)
         {
+            res = "";
             if (md5.CheckParams(userip))
             {
                 res = "传入危险参数！";
@@ -182,7 +190,7 @@ namespace BussnessObject
         }
         public string GetCartInfo_guest(ref System.Data.DataSet ds, string userip)
         {
-           
+            res = "";
             if (res == "")
             {
                 res = da.GetCartInfo_guest(ref ds, userip);
@@ -192,6 +200,7 @@ namespace BussnessObject
 
         public string GetCartInfoByIP(ref DataSet ds, string localip)
         {
+            res = "";
             if (res == "")
             {
                 res = da.GetCartInfoByIP(ref ds, localip);
@@ -201,6 +210,7 @@ namespace BussnessObject
 
         public string bo_update_Userid_byIP(int id, string s)
         {
+            res = "";
             if (res == "")
             {
                 res = da.updateUserid_byIP(id, s);
@@ -210,6 +220,7 @@ namespace BussnessObject
 
         public string GetUserFavinfo(ref DataSet ds, string s)
         {
+            res = "";
             if(res=="")
             {
                 res=da.GetUserFavinfo(ref ds,s);
@@ -219,6 +230,7 @@ namespace BussnessObject
 
         public string bo_insert_UserFav(string bookid, string userid)
         {
+            res = "";
             if (res == "")
             {
                 res = da.insert_UserFav(bookid, userid);
@@ -228,6 +240,7 @@ namespace BussnessObject
 
         public string bo_delete_UserFav(string bookid, string userid)
         {
+            res = "";
             if (res == "")
             {
                 res = da.delete_UserFav(bookid, userid);
@@ -238,6 +251,7 @@ namespace BussnessObject
 
         public string getbookinfo(DataSet ds, string bookid)
         {
+            res = "";
             if (res == "")
             {
                 res = da.getbookinfo(ds,bookid);

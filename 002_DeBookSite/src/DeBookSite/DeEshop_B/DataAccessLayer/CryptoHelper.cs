@@ -2,6 +2,7 @@ using System;
 using System.Security.Cryptography;
 using System.IO;
 using System.Text;
+using System.Configuration;
 using System.Web.Security;
 
 namespace DataAccessLayer
@@ -23,7 +24,7 @@ namespace DataAccessLayer
         {
             RijndaelManaged rijn = new RijndaelManaged();
             byte[] plainText = System.Text.Encoding.Unicode.GetBytes(InputText);
-            string sKey = "CHANGE_ME_ENCRYPTION_KEY";
+            string sKey = ConfigurationManager.AppSettings["EncryptionKey"];
             byte[] bSalt = System.Text.Encoding.ASCII.GetBytes(sKey.Length.ToString());
             PasswordDeriveBytes secretKey = new PasswordDeriveBytes(sKey, bSalt);
             ICryptoTransform encryptor = rijn.CreateEncryptor(secretKey.GetBytes(32), secretKey.GetBytes(16));
