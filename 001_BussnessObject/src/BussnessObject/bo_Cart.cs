@@ -4,12 +4,12 @@ namespace BussnessObject
 {
     public class bo_cart
     {
-        DataAccessLayer.da_cart da = new DataAccessLayer.da_cart();
+        da_cart da = new da_cart();
         string res = "";
         public bo_cart()
         {
         }
-        public string bo_get_all_discount(ref System.Data.DataSet ds,string userid)
+        public string bo_get_all_discount(ref DataSet ds,string userid)
         {
             res = "";
             if (res == "")
@@ -18,7 +18,7 @@ namespace BussnessObject
             }
             return res;
         }
-        public string bo_get_all_price(ref System.Data.DataSet price,string userid)
+        public string bo_get_all_price(ref DataSet price,string userid)
         {
             res = "";
             if (res == "")
@@ -55,7 +55,7 @@ namespace BussnessObject
             }
             return res;
         }
-        public string bo_get_userinfo(ref System.Data.DataSet ds, string id)
+        public string bo_get_userinfo(ref DataSet ds, string id)
         {
             res = "";
             if (res =="")
@@ -73,7 +73,7 @@ namespace BussnessObject
             }
             return res;
         }
-        public string GetCartInfo(ref System.Data.DataSet ds,string s)
+        public string GetCartInfo(ref DataSet ds,string s)
         {
             res = "";
             if (res == "")
@@ -188,7 +188,7 @@ namespace BussnessObject
             return res;
 
         }
-        public string GetCartInfo_guest(ref System.Data.DataSet ds, string userip)
+        public string GetCartInfo_guest(ref DataSet ds, string userip)
         {
             res = "";
             if (res == "")

@@ -16,16 +16,14 @@ namespace DataAccessLayer
         /// <returns>返回经过md5加密的字符串</returns>
         public static string MakeMD5(string Sourcein)
         {
-            string strMD5Pwd;
-            strMD5Pwd = FormsAuthentication.HashPasswordForStoringInConfigFile(Sourcein, "MD5");
-            return strMD5Pwd;
+            return FormsAuthentication.HashPasswordForStoringInConfigFile(Sourcein, "MD5");
         }
         public static string EncryptString(string InputText)
         {
             RijndaelManaged rijn = new RijndaelManaged();
-            byte[] plainText = System.Text.Encoding.Unicode.GetBytes(InputText);
+            byte[] plainText = Encoding.Unicode.GetBytes(InputText);
             string sKey = ConfigurationManager.AppSettings["EncryptionKey"];
-            byte[] bSalt = System.Text.Encoding.ASCII.GetBytes(sKey.Length.ToString());
+            byte[] bSalt = Encoding.ASCII.GetBytes(sKey.Length.ToString());
             PasswordDeriveBytes secretKey = new PasswordDeriveBytes(sKey, bSalt);
             ICryptoTransform encryptor = rijn.CreateEncryptor(secretKey.GetBytes(32), secretKey.GetBytes(16));
             MemoryStream memoryStream = new MemoryStream();
@@ -35,8 +33,7 @@ namespace DataAccessLayer
             byte[] cipherBytes = memoryStream.ToArray();
             memoryStream.Close();
             cryptoStream.Close();
-            string cipherText = Convert.ToBase64String(cipherBytes);
-            return cipherText;
+            return Convert.ToBase64String(cipherBytes);
         }
 
         public static bool CheckParams(string res)
@@ -48,7 +45,7 @@ namespace DataAccessLayer
             //通过for循环对其进行匹配
             for (int i = 0; i < matchstr.Length; i++)
             {
-                if (res.IndexOf(matchstr[i].ToString()) != -1)
+                if (res.IndexOf(matchstr[i]) != -1)
                 {
                     flag = 1;
                     break;

@@ -22,9 +22,8 @@ namespace DataAccessLayer
         }
         public string testCon()
         {
-            string str = conStr;
             string ss = "";
-            SqlConnection cn = new SqlConnection(str);
+            SqlConnection cn = new SqlConnection(conStr);
             try
             {
                 cn.Open();
@@ -33,9 +32,6 @@ namespace DataAccessLayer
             catch (Exception ex)
             {
                 ss = ex.Message;
-            }
-            finally
-            {
             }
 
             return ss;
@@ -57,8 +53,7 @@ namespace DataAccessLayer
             if (ret != "")
                 return ret;
 
-            string str = conStr;
-            SqlConnection cn = new SqlConnection(str);
+            SqlConnection cn = new SqlConnection(conStr);
 
             string ss = "";
             if (sSQL.Equals(""))
@@ -85,11 +80,11 @@ namespace DataAccessLayer
                 {
                     if (ss == "" && ds.Tables[sName].Rows.Count > 0)
                     {
-                        for (int i = 0; i < Convert.ToInt32(ds.Tables[sName].Rows.Count); i++)
+                        for (int i = 0; i < ds.Tables[sName].Rows.Count; i++)
                         {
-                            for (int j = 0; j < Convert.ToInt32(ds.Tables[sName].Columns.Count); j++)
+                            for (int j = 0; j < ds.Tables[sName].Columns.Count; j++)
                             {
-                                if (ds.Tables[sName].Columns[j].DataType.Name.ToString() == "String")
+                                if (ds.Tables[sName].Columns[j].DataType.Name == "String")
                                 {
                                     tempstring = ds.Tables[sName].Rows[i][j].ToString();
                                     HttpContext.Current.Server.HtmlDecode(tempstring);
@@ -118,8 +113,7 @@ namespace DataAccessLayer
             if (ret != "")
                 return ret;
 
-            string str = conStr;
-            SqlConnection cn = new SqlConnection(str);
+            SqlConnection cn = new SqlConnection(conStr);
             SqlCommand cmd = new SqlCommand(sSQL, cn);
             string ss = "";
             if (sSQL.Equals(""))
@@ -153,8 +147,7 @@ namespace DataAccessLayer
             if (ret != "")
                 return ret;
 
-            string str = conStr;
-            SqlConnection cn = new SqlConnection(str);
+            SqlConnection cn = new SqlConnection(conStr);
             SqlCommand cmd = new SqlCommand(sSQL, cn);
             if (parameters != null)
                 cmd.Parameters.AddRange(parameters);
@@ -184,8 +177,7 @@ namespace DataAccessLayer
             string ret = testCon();
             if (ret != "")
                 return ret;
-            string str = conStr;
-            SqlConnection cn = new SqlConnection(str);
+            SqlConnection cn = new SqlConnection(conStr);
             SqlCommand cmd = new SqlCommand(sSQL, cn);
             cmd.Parameters.Add("@photo", SqlDbType.Image).Value = photo;
             string ss = "";
@@ -215,8 +207,7 @@ namespace DataAccessLayer
             if (ret != "")
                 return ret;
 
-            string str = conStr;
-            cn = new SqlConnection(str);
+            cn = new SqlConnection(conStr);
 
             SqlCommand cmd = new SqlCommand(sSQL, cn);
             string ss = "";
