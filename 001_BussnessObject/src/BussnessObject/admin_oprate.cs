@@ -11,30 +11,30 @@ namespace BussnessObject
         {
             
         }
-        public string delete_user(string str)
+        public string delete_user(string name)
         {
             res = "";
-            if (md5.CheckParams(str))
+            if (md5.CheckParams(name))
             {
                 res = "传入危险参数！";
             }
             if (res == "")
             {
-                res = da.delete_user(str);
+                res = da.delete_user(name);
             }
             return res;
         }
 
-        public string delete_shop(string str)
+        public string delete_shop(string name)
         {
             res = "";
-            if (md5.CheckParams(str))
+            if (md5.CheckParams(name))
             {
                 res = "传入危险参数！";
             }
             if (res == "")
             {
-                res = da.delete_shop(str);
+                res = da.delete_shop(name);
             
             }
             return res;
@@ -59,16 +59,16 @@ namespace BussnessObject
             return res;
         }
 
-        public string bo_insert_tongzhi(ref Notice_info no)
+        public string bo_insert_tongzhi(ref Notice_info notice)
         {
             res = "";
-            if (md5.CheckParams(no.user_id) || md5.CheckParams(no.content))
+            if (md5.CheckParams(notice.user_id) || md5.CheckParams(notice.content))
             {
                 res = "传入危险参数！";
             }
             if (res == "")
             {
-                res = da.insert_tongzhi(ref no);
+                res = da.insert_tongzhi(ref notice);
             }
             return res;
         }

@@ -12,11 +12,11 @@ namespace BussnessObject
         /// <summary>
         /// 根据用户id查找收藏
         /// </summary>
-        public string GetFavInfo(string UserID, ref DataSet sdr, string name)
+        public string GetFavInfo(string UserID, ref DataSet ds, string name)
         {
             DbConnection sqldb = new DbConnection();
             string sql = "select f.FavID as FavID,b.Title as title,b.Author as author,b.BookID as bookid,b.Price as price,s.Name as shopname from Userfav as f,Bookinfo as b,Shopinfo as s where b.ShopID=s.ShopID and b.BookID=f.BookID and f.UserID='" + (UserID ?? "").Replace("'", "''") + "'";
-            string res = sqldb.GetDataSet(sql, ref sdr, name);
+            string res = sqldb.GetDataSet(sql, ref ds, name);
             return res;
         }
         /// <summary>

@@ -202,9 +202,9 @@ namespace BussnessObject
             return res;
         }
 
-        public string registeruser(string userid, string name, string realname, string sex, string tp, string phone, string address, string dormitory, string dorphone, string userclass, string number, string college)
+        public string registeruser(string userid, string name, string realname, string sex, string type, string phone, string address, string dormitory, string dorphone, string userclass, string number, string college)
         {
-            res = datashow.registeruser( userid, name,  realname,  sex,  tp,  phone,  address,  dormitory,  dorphone,  userclass,  number,  college);
+            res = datashow.registeruser( userid, name,  realname,  sex,  type,  phone,  address,  dormitory,  dorphone,  userclass,  number,  college);
             return res;
         }
 

@@ -73,12 +73,12 @@ namespace BussnessObject
             }
             return res;
         }
-        public string GetCartInfo(ref DataSet ds,string s)
+        public string GetCartInfo(ref DataSet ds,string userid)
         {
             res = "";
             if (res == "")
             {
-                res = da.GetCartInfo(ref ds,s);
+                res = da.GetCartInfo(ref ds,userid);
             }
             return res;
         }
@@ -208,22 +208,22 @@ namespace BussnessObject
             return res;
         }
 
-        public string bo_update_Userid_byIP(int id, string s)
+        public string bo_update_Userid_byIP(int id, string userid)
         {
             res = "";
             if (res == "")
             {
-                res = da.updateUserid_byIP(id, s);
+                res = da.updateUserid_byIP(id, userid);
             }
             return res;
         }
 
-        public string GetUserFavinfo(ref DataSet ds, string s)
+        public string GetUserFavinfo(ref DataSet ds, string userid)
         {
             res = "";
             if(res=="")
             {
-                res=da.GetUserFavinfo(ref ds,s);
+                res=da.GetUserFavinfo(ref ds,userid);
             }
             return res;
         }

@@ -36,7 +36,7 @@ namespace DataAccessLayer
             return Convert.ToBase64String(cipherBytes);
         }
 
-        public static bool CheckParams(string res)
+        public static bool CheckParams(string value)
         {
             string[] matchstr = {"net user","xp_cmdshell","/add","exec%20master.dbo.xp_cmdshell","net localgroup administrators", 
             " select "," count ", " asc "," char "," mid ","''"
@@ -45,7 +45,7 @@ namespace DataAccessLayer
             //通过for循环对其进行匹配
             for (int i = 0; i < matchstr.Length; i++)
             {
-                if (res.IndexOf(matchstr[i]) != -1)
+                if (value.IndexOf(matchstr[i]) != -1)
                 {
                     flag = 1;
                     break;

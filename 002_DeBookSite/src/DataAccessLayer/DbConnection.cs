@@ -22,7 +22,7 @@ namespace DataAccessLayer
         }
         public string testCon()
         {
-            string ss = "";
+            string res = "";
             SqlConnection cn = new SqlConnection(conStr);
             try
             {
@@ -31,10 +31,10 @@ namespace DataAccessLayer
             }
             catch (Exception ex)
             {
-                ss = ex.Message;
+                res = ex.Message;
             }
 
-            return ss;
+            return res;
         }
 
         public static SqlParameter CreateParameter(string name, object value)
@@ -55,7 +55,7 @@ namespace DataAccessLayer
 
             SqlConnection cn = new SqlConnection(conStr);
 
-            string ss = "";
+            string res = "";
             if (sSQL.Equals(""))
             {
                 return "";
@@ -63,22 +63,22 @@ namespace DataAccessLayer
             cn.Open();
             try
             {
-                SqlDataAdapter dapter = new SqlDataAdapter();
-                dapter.SelectCommand = new SqlCommand(sSQL, cn);
+                SqlDataAdapter adapter = new SqlDataAdapter();
+                adapter.SelectCommand = new SqlCommand(sSQL, cn);
                 if (parameters != null)
-                    dapter.SelectCommand.Parameters.AddRange(parameters);
-                dapter.Fill(ds, sName);
+                    adapter.SelectCommand.Parameters.AddRange(parameters);
+                adapter.Fill(ds, sName);
             }
             catch (Exception ex)
             {
-                ss = ex.Message;
+                res = ex.Message;
             }
             finally
             {
                 string tempstring = "";
                 try
                 {
-                    if (ss == "" && ds.Tables[sName].Rows.Count > 0)
+                    if (res == "" && ds.Tables[sName].Rows.Count > 0)
                     {
                         for (int i = 0; i < ds.Tables[sName].Rows.Count; i++)
                         {
@@ -97,14 +97,14 @@ namespace DataAccessLayer
                 }
                 catch (Exception ex)
                 {
-                    ss = ex.Message;
+                    res = ex.Message;
                 }
                 finally
                 {
                     cn.Close();
                 }
             }
-            return ss;
+            return res;
         }
 
         public string ExecuteScalar(string sSQL, ref int iRet)
@@ -115,7 +115,7 @@ namespace DataAccessLayer
 
             SqlConnection cn = new SqlConnection(conStr);
             SqlCommand cmd = new SqlCommand(sSQL, cn);
-            string ss = "";
+            string res = "";
             if (sSQL.Equals(""))
             {
                 return "";
@@ -127,13 +127,13 @@ namespace DataAccessLayer
             }
             catch (Exception ex)
             {
-                ss = ex.Message;
+                res = ex.Message;
             }
             finally
             {
                 cn.Close();
             }
-            return ss;
+            return res;
         }
         
         public string ExecuteNonQuery(string sSQL, ref int iRet)
@@ -151,7 +151,7 @@ namespace DataAccessLayer
             SqlCommand cmd = new SqlCommand(sSQL, cn);
             if (parameters != null)
                 cmd.Parameters.AddRange(parameters);
-            string ss = "";
+            string res = "";
             if (sSQL.Equals(""))
             {
                 return "";
@@ -163,13 +163,13 @@ namespace DataAccessLayer
             }
             catch (Exception ex)
             {
-                ss = ex.Message;
+                res = ex.Message;
             }
             finally
             {
                 cn.Close();
             }
-            return ss;
+            return res;
         }
 
         public string ExecuteNonQuery(string sSQL, ref int iRet, Byte[] photo)///执行带图片的sql语句
@@ -180,7 +180,7 @@ namespace DataAccessLayer
             SqlConnection cn = new SqlConnection(conStr);
             SqlCommand cmd = new SqlCommand(sSQL, cn);
             cmd.Parameters.Add("@photo", SqlDbType.Image).Value = photo;
-            string ss = "";
+            string res = "";
             if (sSQL.Equals(""))
             {
                 return "";
@@ -192,13 +192,13 @@ namespace DataAccessLayer
             }
             catch (Exception ex)
             {
-                ss = ex.Message;
+                res = ex.Message;
             }
             finally
             {
                 cn.Close();
             }
-            return ss;
+            return res;
         }
 
         public string ExecuteReader(string sSQL, ref SqlDataReader sdr, ref SqlConnection cn)
@@ -210,7 +210,7 @@ namespace DataAccessLayer
             cn = new SqlConnection(conStr);
 
             SqlCommand cmd = new SqlCommand(sSQL, cn);
-            string ss = "";
+            string res = "";
             if (sSQL.Equals(""))
             {
                 return "";
@@ -222,9 +222,9 @@ namespace DataAccessLayer
             }
             catch (Exception ex)
             {
-                ss = ex.Message;
+                res = ex.Message;
             }
-            return ss;
+            return res;
         }
     }
 }

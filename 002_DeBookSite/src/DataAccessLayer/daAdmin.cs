@@ -12,23 +12,23 @@ namespace DataAccessLayer
 
         }
 
-        public string delete_user(string str)
+        public string delete_user(string name)
         {
             int re = 0;
             string sql = "delete from userinfos where Name=@name";
 
-            string r = database.ExecuteNonQuery(sql, ref re, DbConnection.CreateParameter("@name", str));
+            string r = database.ExecuteNonQuery(sql, ref re, DbConnection.CreateParameter("@name", name));
 
-            System.Web.Security.Membership.DeleteUser(str);
+            System.Web.Security.Membership.DeleteUser(name);
             return r;
         }
 
-        public string delete_shop(string str)
+        public string delete_shop(string name)
         {
             int re = 0;
             string sql = "delete from Shopinfo where Name=@name";
 
-            string r = database.ExecuteNonQuery(sql, ref re, DbConnection.CreateParameter("@name", str));
+            string r = database.ExecuteNonQuery(sql, ref re, DbConnection.CreateParameter("@name", name));
             return r;
         }
 
@@ -48,14 +48,14 @@ namespace DataAccessLayer
 
         }
 
-        public string insert_tongzhi(ref Notice_info no)
+        public string insert_tongzhi(ref Notice_info notice)
         {
             int re = 0;
             string sql = "insert into Noticeinfo (Author,Addtime,Content) values(@author,@addtime,@content)";
             return database.ExecuteNonQuery(sql, ref re,
-                DbConnection.CreateParameter("@author", no.user_id),
-                DbConnection.CreateParameter("@addtime", no.dt),
-                DbConnection.CreateParameter("@content", no.content));
+                DbConnection.CreateParameter("@author", notice.user_id),
+                DbConnection.CreateParameter("@addtime", notice.dt),
+                DbConnection.CreateParameter("@content", notice.content));
 
         }
     }

@@ -200,7 +200,7 @@ namespace DataAccessLayer
         }
 
         public string registeruser(string userid,string name,string realname,string sex,
-            string tp, string phone, string address, string dormitory, string dorphone,
+            string type, string phone, string address, string dormitory, string dorphone,
             string userclass, string number,string college)
         {
             sql="insert into userinfos(UserID, Name, Realname, Type, Sex, Phone, Address, Dormitory, ";
@@ -211,7 +211,7 @@ namespace DataAccessLayer
                 DbConnection.CreateParameter("@userid", userid),
                 DbConnection.CreateParameter("@name", name),
                 DbConnection.CreateParameter("@realname", realname),
-                DbConnection.CreateParameter("@type", tp),
+                DbConnection.CreateParameter("@type", type),
                 DbConnection.CreateParameter("@sex", sex),
                 DbConnection.CreateParameter("@phone", phone),
                 DbConnection.CreateParameter("@address", address),

@@ -57,10 +57,10 @@ namespace DataAccessLayer
         #endregion
 
         #region 登录用户的购物车
-        public string GetCartInfo(ref DataSet ds, string s)
+        public string GetCartInfo(ref DataSet ds, string userid)
         {
             string sql = "select * from Cartinfo where UserID=@userid";
-            return db.GetDataSet(sql, ref ds, "Cartinfo", DbConnection.CreateParameter("@userid", s));
+            return db.GetDataSet(sql, ref ds, "Cartinfo", DbConnection.CreateParameter("@userid", userid));
         }
 
         public string InsertCartInfo(string userid,string bookid,string shopid,string price,string discount,string bookname)
@@ -162,10 +162,10 @@ namespace DataAccessLayer
         #endregion
 
         #region 收藏夹
-        public string GetUserFavinfo(ref DataSet ds,string s)
+        public string GetUserFavinfo(ref DataSet ds,string userid)
         {
             string sql = "select * from Bookinfo where BookID in (select BookID from UserFav where UserID=@userid)";                        
-            return db.GetDataSet(sql, ref ds, "Bookinfo", DbConnection.CreateParameter("@userid", s));            
+            return db.GetDataSet(sql, ref ds, "Bookinfo", DbConnection.CreateParameter("@userid", userid));            
         }
 
         public string insert_UserFav(string bookid,string userid)
