@@ -12,7 +12,7 @@ namespace DataAccessLayer
         int count = 0;
         DataSet ds = new DataSet();
         string res = "";
-        string sql = "select * from typeinfo";
+        string sql = "";
         public daShopOwner()
         {
 

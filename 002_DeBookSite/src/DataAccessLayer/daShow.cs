@@ -11,7 +11,7 @@ namespace DataAccessLayer
     {
         DbConnection con = new DbConnection();
         DataSet ds = new DataSet();
-        string sql = "select * from typeinfo";
+        string sql = "";
         string res = "";
         int count = 0;
         public daShow()
