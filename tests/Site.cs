@@ -36,7 +36,7 @@ public class Site : MarshalByRefObject
     static Site Create()
     {
         string folder = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'));
-        new TdsServer(14331, Path.Combine(folder, "../002_DeBookSite/eshop.sql")).Start();
+        new TdsServer(14331, Path.Combine(folder, "../src/DataAccessLayer/eshop.sql")).Start();
         string membership = Path.Combine(folder, "App_Data/aspnetdb.sqlite");
         Directory.CreateDirectory(Path.GetDirectoryName(membership));
         File.Delete(membership);
